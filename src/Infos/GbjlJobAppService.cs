@@ -7,7 +7,6 @@ using Volo.Abp.Domain.Repositories;
 using Microsoft.AspNetCore.Authorization;
 using Volo.Abp.Application.Services;
 using Volo.Abp.Caching;
-using Zalvotia.Ics.Gbjl.Permissions;
 using Zalvotia.Ics.Gbjl;
 
 namespace Zalvotia.Ics.Gbjl.Infos

@@ -10,11 +10,9 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Volo.Abp.Application.Services;
 using Volo.Abp.Caching;
-using Zalvotia.Ics.Gbjl.Permissions;
 using Zalvotia.Ics.Gbjl;
 using Zalvotia.Ics.Gbjl.Records;
 using Zalvotia.Ics.Gbjl.Records.Dtos;
-using Zalvotia.Ics.Gbjl.CacheKeys;
 using Zalvotia.Ics.Gbjl.Records;
 
 namespace Zalvotia.Ics.Gbjl.Infos

@@ -2,7 +2,6 @@ using System;
 using Volo.Abp.Application.Services;
 using Volo.Abp.Domain.Repositories;
 using Zalvotia.Ics.Gbjl.Localization;
-using Zalvotia.Ics.Gbjl.Permissions;
 using Zalvotia.Ics.Gbjl.Records.Dtos;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,0 +1,14 @@
+using System;
+using Volo.Abp.Domain.Entities;
+using Volo.Abp.Domain.Repositories;
+
+namespace Zalvotia.Ics.Gbjl.Infos;
+
+public class GbjlTunnel : Entity<Guid>
+{
+    public string Name { get; set; } = "";
+}
+
+public interface IGbjlTunnelRepository : IRepository<GbjlTunnel, Guid>
+{
+}
