@@ -98,7 +98,7 @@ public class GbjlApplicationAutoMapperProfile : Profile
 
         CreateMap<CreateGbjlRoadDto, GbjlRoad>(MemberList.Source);
         CreateMap<UpdateGbjlRoadDto, GbjlRoad>(MemberList.Source);
-        // Both Data and Data2 are built by ConvertToPositionList from the road's route text.
+        // Data and Data2 are built by ConvertToPositionList, each from the road's route text of that name.
         CreateMap<GbjlRoad, GbjlRoadPositionDto>()
           .ForMember(_ => _.Data, ConfigureRoadData)
           .ForMember(_ => _.Data2, ConfigureRoadData2);
@@ -158,11 +158,11 @@ public class GbjlApplicationAutoMapperProfile : Profile
             if (i == 0 || i == dataArr.Length - 1 || (Convert.ToInt32(k) % 10 == 0))
             {
                 // Each kept line needs at least three comma fields. Field 1 is latitude and field
-                // 2 is longitude, in that order in Pos.
+                // 2 is longitude; Pos is [longitude, latitude], as every position in this API.
                 retur.Add(new GbjlRoadPositionItemDto()
                 {
                     K = k,
-                    Pos = new double[] { Convert.ToDouble(rDataArr[1]), Convert.ToDouble(rDataArr[2]) }
+                    Pos = new double[] { Convert.ToDouble(rDataArr[2]), Convert.ToDouble(rDataArr[1]) }
                 });
             }
 
@@ -177,6 +177,6 @@ public class GbjlApplicationAutoMapperProfile : Profile
 
     void ConfigureRoadData2(IMemberConfigurationExpression<GbjlRoad, GbjlRoadPositionDto, List<GbjlRoadPositionItemDto>> opts)
     {
-        opts.MapFrom(s => ConvertToPositionList(s.Data));
+        opts.MapFrom(s => ConvertToPositionList(s.Data2));
     }
 }

@@ -44,6 +44,13 @@ public class GbjlApp : WebApplicationFactory<Program>
     public async Task<string> CreateAsync(string service, object body)
         => (await PostAsync("/api/app/" + service, body)).GetProperty("id").GetString()!;
 
+    public Task<JsonElement> PutAsync(string url, object body) => SendAsync(HttpMethod.Put, url, body);
+
+    public Task<JsonElement> DeleteAsync(string url) => SendAsync(HttpMethod.Delete, url, null, HttpStatusCode.NoContent);
+
+    public async Task<List<string>> NamesAsync(string url)
+        => (await GetAsync(url)).GetProperty("items").EnumerateArray().Select(e => e.GetProperty("name").GetString()!).ToList();
+
     protected override void Dispose(bool disposing)
     {
         base.Dispose(disposing);
