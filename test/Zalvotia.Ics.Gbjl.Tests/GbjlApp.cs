@@ -44,6 +44,22 @@ public class GbjlApp : WebApplicationFactory<Program>
     public async Task<string> CreateAsync(string service, object body)
         => (await PostAsync("/api/app/" + service, body)).GetProperty("id").GetString()!;
 
+    // A member with its own project, section, department and job; Refs holds their ids in that order.
+    public async Task<(string Member, string[] Refs)> CreateMemberAsync(string name, string code)
+    {
+        var refs = new List<string>();
+        foreach (var service in new[] { "gbjl-project", "gbjl-section", "gbjl-department", "gbjl-job" })
+        {
+            refs.Add(await CreateAsync(service, new { name }));
+        }
+        var member = await CreateAsync("gbjl-member", new { name });
+        await PutAsync($"/api/app/gbjl-member/{member}", new
+        {
+            name, code, projectId = refs[0], sectionId = refs[1], departmentId = refs[2], jobId = refs[3]
+        });
+        return (member, refs.ToArray());
+    }
+
     public Task<JsonElement> PutAsync(string url, object body) => SendAsync(HttpMethod.Put, url, body);
 
     public Task<JsonElement> DeleteAsync(string url) => SendAsync(HttpMethod.Delete, url, null, HttpStatusCode.NoContent);

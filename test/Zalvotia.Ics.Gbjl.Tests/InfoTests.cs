@@ -99,13 +99,7 @@ public class InfoTests(GbjlApp app) : IClassFixture<GbjlApp>
     [Fact]
     public async Task Member_filters_narrow_the_list()
     {
-        var ids = new[] { "gbjl-project", "gbjl-section", "gbjl-department", "gbjl-job" }
-            .Select(service => app.CreateAsync(service, new { name = "F" }).Result).ToArray();
-        var member = await app.CreateAsync("gbjl-member", new { name = "Filtered" });
-        await app.PutAsync($"/api/app/gbjl-member/{member}", new
-        {
-            name = "Filtered", code = "F-7", projectId = ids[0], sectionId = ids[1], departmentId = ids[2], jobId = ids[3]
-        });
+        var ids = (await app.CreateMemberAsync("Filtered", "F-7")).Refs;
         await app.CreateAsync("gbjl-member", new { name = "Other" });
         foreach (var query in new[] { $"projectId={ids[0]}", $"sectionId={ids[1]}", $"departmentId={ids[2]}", $"jobId={ids[3]}", "code=F-", "name=Filt", "filter=Filt" })
         {
