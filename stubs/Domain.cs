@@ -61,20 +61,24 @@ namespace Volo.Abp.Domain.Repositories.EntityFrameworkCore
             return GetQueryableAsync();
         }
 
+        private async Task<IQueryable<TEntity>> GetQueryableAsync(bool includeDetails)
+        {
+            return includeDetails ? await WithDetailsAsync() : await GetQueryableAsync();
+        }
+
         public virtual async Task<TEntity> GetAsync(TKey id, bool includeDetails = true)
         {
-            var query = includeDetails ? await WithDetailsAsync() : await GetQueryableAsync();
-            return await query.FirstOrDefaultAsync(e => e.Id!.Equals(id)) ?? throw new EntityNotFoundException(typeof(TEntity), id);
+            return await (await GetQueryableAsync(includeDetails)).FirstOrDefaultAsync(e => e.Id!.Equals(id)) ?? throw new EntityNotFoundException(typeof(TEntity), id);
         }
 
         public virtual async Task<List<TEntity>> GetListAsync(bool includeDetails = false)
         {
-            return await (includeDetails ? await WithDetailsAsync() : await GetQueryableAsync()).ToListAsync();
+            return await (await GetQueryableAsync(includeDetails)).ToListAsync();
         }
 
         public virtual async Task<List<TEntity>> GetListAsync(Expression<Func<TEntity, bool>> predicate, bool includeDetails = false)
         {
-            return await (includeDetails ? await WithDetailsAsync() : await GetQueryableAsync()).Where(predicate).ToListAsync();
+            return await (await GetQueryableAsync(includeDetails)).Where(predicate).ToListAsync();
         }
 
         public virtual async Task<TEntity> InsertAsync(TEntity entity)

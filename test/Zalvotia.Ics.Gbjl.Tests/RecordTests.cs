@@ -13,8 +13,8 @@ public class RecordTests(GbjlApp app) : IClassFixture<GbjlApp>
     private async Task<JsonElement> StartDailyAsync(string member)
         => await app.PostAsync($"/api/app/gbjl-data/start-daily?memberId={member}", new { lng = 120.1, lat = 30.2 });
 
-    private async Task<string> ErrorCodeAsync(string url, HttpStatusCode expected = HttpStatusCode.Forbidden)
-        => (await app.PostAsync(url, new { lng = 120.3, lat = 30.3 }, expected)).GetProperty("error").GetProperty("code").GetString()!;
+    private async Task<string> ErrorCodeAsync(string url, object? body = null)
+        => (await app.PostAsync(url, body ?? new { lng = 120.3, lat = 30.3 }, HttpStatusCode.Forbidden)).GetProperty("error").GetProperty("code").GetString()!;
 
     private async Task<JsonElement> ListedMemberAsync(string member)
         => (await app.GetAsync("/api/app/gbjl-member/all-list")).GetProperty("items").EnumerateArray()
@@ -113,7 +113,7 @@ public class RecordTests(GbjlApp app) : IClassFixture<GbjlApp>
         var member = await app.CreateAsync("gbjl-member", new { name = "Uploading" });
         var url = $"/api/app/gbjl-data/upload?memberId={member}";
         var point = new { recordTime = DateTime.Now, longitude = 120.5m, latitude = 30.5m, accuracy = 5m };
-        Assert.Equal("Ics.GBJL:100003", (await app.PostAsync(url, point, HttpStatusCode.Forbidden)).GetProperty("error").GetProperty("code").GetString());
+        Assert.Equal("Ics.GBJL:100003", await ErrorCodeAsync(url, point));
         var daily = (await StartDailyAsync(member)).GetProperty("id").GetString();
         await app.PostAsync(url, point, HttpStatusCode.NoContent);
         var position = (await ListedMemberAsync(member)).GetProperty("position");
