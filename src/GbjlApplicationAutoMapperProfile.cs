@@ -133,9 +133,9 @@ public class GbjlApplicationAutoMapperProfile : Profile
             return new List<GbjlRoadPositionItemDto>();
         }
         var retur = new List<GbjlRoadPositionItemDto>();
-        // "\n\r" and "\r\n" both become "\n" before splitting, so every line break yields one
-        // entry. A trailing break leaves an empty last entry, which still counts as the last line.
-        var dataArr = data.Replace("\n\r", "\n").Replace("\r\n", "\n").Split('\n');
+        // "\n\r" and "\r\n" both become "\n" before splitting. Blank lines, a trailing break
+        // among them, are dropped, so the last entry is the last line that holds a point.
+        var dataArr = data.Replace("\n\r", "\n").Replace("\r\n", "\n").Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
         for (var i = 0; i < dataArr.Length; i++)
         {
             var rDataArr = dataArr[i].Split(',');

@@ -67,8 +67,8 @@ namespace Zalvotia.Ics.Gbjl.Infos
             }
             catch (Exception ex)
             {
-                Logger.LogError(ex.Message);
-                return new ListResultDto<GbjlMemberDto>();
+                Logger.LogError(ex, ex.Message);
+                throw;
             }
         }
     }

@@ -65,8 +65,8 @@ public class InfoTests(GbjlApp app) : IClassFixture<GbjlApp>
         {
             name = "Parsed",
             sectionId = Guid.NewGuid(),
-            data = "AB,30.0,120.0\nK12+300,30.1,120.1\nK12+305,30.2,120.2\nK12+310,30.3,120.3\nK12+315,30.4,120.4",
-            data2 = "K1+000,31.5,121.5"
+            data = "AB,30.0,120.0\nK12+300,30.1,120.1\n\nK12+305,30.2,120.2\nK12+310,30.3,120.3\nK12+315,30.4,120.4",
+            data2 = "K1+000,31.5,121.5\r\n"
         });
         var road = (await app.GetAsync("/api/app/gbjl-road/all-list")).GetProperty("items").EnumerateArray()
             .Single(r => r.GetProperty("name").GetString() == "Parsed");
@@ -122,6 +122,7 @@ public class InfoTests(GbjlApp app) : IClassFixture<GbjlApp>
     public async Task Weixin_members_are_keyed_by_open_id()
     {
         var member = Guid.NewGuid();
+        await app.SendAsync(HttpMethod.Post, "/api/app/gbjl-weixin-member", new { id = "open-1", memberId = member }, HttpStatusCode.Unauthorized, null);
         Assert.Equal("open-1", await app.CreateAsync("gbjl-weixin-member", new { id = "open-1", memberId = Guid.NewGuid() }));
         await app.PutAsync("/api/app/gbjl-weixin-member/open-1", new { memberId = member });
         Assert.Equal(member.ToString(), (await app.GetAsync("/api/app/gbjl-weixin-member/open-1")).GetProperty("memberId").GetString());
