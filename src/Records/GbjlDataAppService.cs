@@ -18,7 +18,7 @@ namespace Zalvotia.Ics.Gbjl.Records
     {
         private GbjlCacheManager CacheManager => LazyServiceProvider.GetRequiredService<GbjlCacheManager>();
         private IGbjlPositionRecordRepository RecordRepository => LazyServiceProvider.GetRequiredService<IGbjlPositionRecordRepository>();
-        private IGbjlDailyRecordRepository DialyRepository => LazyServiceProvider.GetRequiredService<IGbjlDailyRecordRepository>();
+        private IGbjlDailyRecordRepository DailyRepository => LazyServiceProvider.GetRequiredService<IGbjlDailyRecordRepository>();
         private IDistributedEventBus DistributedEventBus => LazyServiceProvider.GetRequiredService<IDistributedEventBus>();
         public virtual async Task<GbjlDailyRecordDto> StartDailyAsync(Guid memberId, StartDailyInputDto input)
         {
@@ -37,7 +37,7 @@ namespace Zalvotia.Ics.Gbjl.Records
                     IsFinished = false,
                     TotalSeconds = 0
                 });
-            entity = await DialyRepository.InsertAsync(entity);
+            entity = await DailyRepository.InsertAsync(entity);
             var eto = ObjectMapper.Map<GbjlDailyRecord, GbjlDailyRecordEto>(entity);
             await DistributedEventBus.PublishAsync(eto);
 
@@ -56,13 +56,13 @@ namespace Zalvotia.Ics.Gbjl.Records
                 throw new UserFriendlyException("CheckEndDaily", "Ics.GBJL:100001");
             }
             input.DailyId = daily.Id;
-            var entity = await DialyRepository.GetAsync(input.DailyId);
+            var entity = await DailyRepository.GetAsync(input.DailyId);
             entity.IsFinished = true;
             entity.EndTime = DateTime.Now;
             entity.FinishedLat = input.Lat;
             entity.FinishedLng = input.Lng;
             entity.TotalSeconds = Convert.ToUInt32((entity.EndTime.Value - entity.StartTime).TotalSeconds);
-            entity = await DialyRepository.UpdateAsync(entity, true);
+            entity = await DailyRepository.UpdateAsync(entity, true);
             daily = ObjectMapper.Map<GbjlDailyRecord, GbjlDailyRecordDto>(entity);
             await CacheManager.SetCurrentDailyAsync(memberId, daily);
 

@@ -51,28 +51,28 @@ public class GbjlPositionRecordAppService : GbjlAppService, IGbjlPositionRecordA
             GbjlPositionRecord lastRecord = null;
             for (int i = 0; i < positions.Count; i++)
             {
-                GbjlPositionRecord recors = positions[i];
+                GbjlPositionRecord position = positions[i];
                 if (i == 0 || i == positions.Count - 1 || lastRecord == null)
                 {
                     item.Positions.Add(new GbjlPositionDto
                     {
-                        Time = recors.RecordTime,
-                        Pos = [recors.Longitude, recors.Latitude]
+                        Time = position.RecordTime,
+                        Pos = [position.Longitude, position.Latitude]
                     });
-                    lastRecord = recors;
+                    lastRecord = position;
                 }
                 else
                 {
-                    if (recors.Accuracy > 10 || MapHelper.GetDistance(new MapHelper.LngLat(Convert.ToDouble(recors.Longitude), Convert.ToDouble(recors.Latitude)), new MapHelper.LngLat(Convert.ToDouble(lastRecord.Longitude), Convert.ToDouble(lastRecord.Latitude))) < 50)
+                    if (position.Accuracy > 10 || MapHelper.GetDistance(new MapHelper.LngLat(Convert.ToDouble(position.Longitude), Convert.ToDouble(position.Latitude)), new MapHelper.LngLat(Convert.ToDouble(lastRecord.Longitude), Convert.ToDouble(lastRecord.Latitude))) < 50)
                     {
                         continue;
                     }
                     item.Positions.Add(new GbjlPositionDto
                     {
-                        Time = recors.RecordTime,
-                        Pos = [recors.Longitude, recors.Latitude]
+                        Time = position.RecordTime,
+                        Pos = [position.Longitude, position.Latitude]
                     });
-                    lastRecord = recors;
+                    lastRecord = position;
                 }
             }
         }
