@@ -22,15 +22,15 @@ namespace Zalvotia.Ics.Gbjl
         public static double GetDistance(LngLat lnglat1, LngLat lnglat2)
         {
             //地球半径
-            double NRadius = 6371000;
+            double earthRadius = 6371000;
             double radiansA = lnglat1.Lat * Math.PI / 180; // A纬弧度
             double radiansB = lnglat2.Lat * Math.PI / 180; // B纬弧度
 
-            double cos = Math.Sin((lnglat2.Lat - lnglat1.Lat) * Math.PI / 180 / 2);
-            double sin = Math.Sin((lnglat2.Lng - lnglat1.Lng) * Math.PI / 180 / 2);
-            double nf = cos * cos + Math.Cos(radiansA) * Math.Cos(radiansB) * sin * sin;
-            double ns = 2 * Math.Atan2(Math.Sqrt(nf), Math.Sqrt(1 - nf));
-            return NRadius * ns;
+            double sinHalfLat = Math.Sin((lnglat2.Lat - lnglat1.Lat) * Math.PI / 180 / 2);
+            double sinHalfLng = Math.Sin((lnglat2.Lng - lnglat1.Lng) * Math.PI / 180 / 2);
+            double haversine = sinHalfLat * sinHalfLat + Math.Cos(radiansA) * Math.Cos(radiansB) * sinHalfLng * sinHalfLng;
+            double centralAngle = 2 * Math.Atan2(Math.Sqrt(haversine), Math.Sqrt(1 - haversine));
+            return earthRadius * centralAngle;
         }
     }
 }
