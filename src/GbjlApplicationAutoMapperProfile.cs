@@ -132,7 +132,7 @@ public class GbjlApplicationAutoMapperProfile : Profile
         {
             return new List<GbjlRoadPositionItemDto>();
         }
-        var retur = new List<GbjlRoadPositionItemDto>();
+        var result = new List<GbjlRoadPositionItemDto>();
         // "\n\r" and "\r\n" both become "\n" before splitting. Blank lines, a trailing break
         // among them, are dropped, so the last entry is the last line that holds a point.
         var dataArr = data.Replace("\n\r", "\n").Replace("\r\n", "\n").Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
@@ -159,7 +159,7 @@ public class GbjlApplicationAutoMapperProfile : Profile
             {
                 // Each kept line needs at least three comma fields. Field 1 is latitude and field
                 // 2 is longitude; Pos is [longitude, latitude], as every position in this API.
-                retur.Add(new GbjlRoadPositionItemDto()
+                result.Add(new GbjlRoadPositionItemDto()
                 {
                     K = k,
                     Pos = new double[] { Convert.ToDouble(rDataArr[2]), Convert.ToDouble(rDataArr[1]) }
@@ -167,7 +167,7 @@ public class GbjlApplicationAutoMapperProfile : Profile
             }
 
         }
-        return retur;
+        return result;
     }
 
     void ConfigureRoadData(IMemberConfigurationExpression<GbjlRoad, GbjlRoadPositionDto, List<GbjlRoadPositionItemDto>> opts)

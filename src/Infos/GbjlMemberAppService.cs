@@ -13,7 +13,6 @@ using Volo.Abp.Caching;
 using Zalvotia.Ics.Gbjl;
 using Zalvotia.Ics.Gbjl.Records;
 using Zalvotia.Ics.Gbjl.Records.Dtos;
-using Zalvotia.Ics.Gbjl.Records;
 
 namespace Zalvotia.Ics.Gbjl.Infos
 {

@@ -35,13 +35,12 @@ namespace Zalvotia.Ics.Gbjl.Records
 
         protected override async Task<IQueryable<GbjlMessageRecord>> CreateFilteredQueryAsync(GbjlMessageRecordGetListInput input)
         {
-            var queryable = (await _repository.WithDetailsAsync())
+            return (await _repository.WithDetailsAsync())
                 .WhereIf(input.MemberId != null, x => x.MemberId == input.MemberId)
                 .WhereIf(input.ProjectId != null, x => x.Member.ProjectId == input.ProjectId)
                 .WhereIf(input.SectionId != null, x => x.Member.SectionId == input.SectionId)
                 .WhereIf(input.DepartmentId != null, x => x.Member.DepartmentId == input.DepartmentId)
                 .WhereIf(input.JobId != null, x => x.Member.JobId == input.JobId);
-            return queryable;
         }
     }
 }
